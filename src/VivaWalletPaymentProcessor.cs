@@ -449,12 +449,15 @@ namespace Nop.Plugin.Payments.VivaWallet
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.ConfirmationPwd.Hint", "API Key you can found in Settings-Api Settings on vivawallet settings page");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.RedirectionTip", "You will be redirect to Viva Wallet Payment Server to complete the payment.");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.BankURL", "Redirect URL");
+            _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.SharedSecret", "Shared Secret");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.ActivationCode", "Activation Code");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.ActivationCode.Hint", "Please enter the activation code , if you dont have please mail to us or call +302100000000/+306900000000");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.FreeInstallmentsAfter", "Installments after");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.FreeInstallmentsAfter.Hint", "After this amount the installments will be available.");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.MaxInstallments", "Max Installments(Only in Greece)");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.MaxInstallments.Hint", "How many is the max installments (36 is the maximum) , set 0 to disabled. Available only in greece.");
+            _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.InterestRate", "Interest rate");
+            _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.InterestRate.Hint", "Enter the interest rate if the installments carry interest, or 0 to keep them always interest-free.");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Info.InterestInfo", "You can select {0} installments from here : ");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Info.InstallmentsInfo", "You can also select installments in the VivaWallet page");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Info.RecurringInfo", "Recurring Payment Info");
@@ -485,8 +488,6 @@ namespace Nop.Plugin.Payments.VivaWallet
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.FreeInstallmentsAfter.Hint", "Μετά απο ποιό ποσό οι δόσεις θα είναι διαθέσιμες.", "el-GR");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.MaxInstallments", "Μεγ.Δόσεις", "el-GR");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.MaxInstallments.Hint", "Πόσες είναι οι μέγιστες δόσεις , ή βάλτε 0 για απενεργοποίηση των δόσεων", "el-GR");
-            // InterestRate texts are installed only for el-GR, while Uninstall removes the key for
-            // every culture.
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.InterestRate", "Ετιτόκιο", "el-GR");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Fields.InterestRate.Hint", "Εισάγετε το ετιτόκιο αν οι δοσεις είναι με τόκο , ή βάλτε 0 για να είναι πάντα άτοκες", "el-GR");
             _localizationService.AddOrUpdatePluginLocaleResource("Plugins.Payments.VivaWallet.Info.InterestInfo", "Μπορείτε να ορίσετε τις {0} δόσεις απο εδώ : ", "el-GR");

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Nop.Core;
 using Nop.Core.Domain.Orders;
-using Nop.Core.Domain.Tax;
 using Nop.Plugin.Payments.VivaWallet.Models;
 using Nop.Services.Catalog;
 using Nop.Services.Localization;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Nop.Core;
 using Nop.Core.Domain.Customers;
-using Nop.Core.Domain.Directory;
 using Nop.Core.Domain.Localization;
 using Nop.Core.Domain.Logging;
 using Nop.Core.Domain.Orders;
@@ -159,7 +158,7 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
 
 
 
-        public IActionResult Success(VivaWalletModel c)
+        public IActionResult Success(Nop.Plugin.Payments.VivaWallet.VivaWalletModel c)
         {
 
             long ordid = c.s;
@@ -242,7 +241,7 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
             return RedirectToRoute("CheckoutCompleted");
         }
 
-        public IActionResult Error(VivaWalletModel c)
+        public IActionResult Error(Nop.Plugin.Payments.VivaWallet.VivaWalletModel c)
         {
             if (c.s > 0)
             {
