@@ -292,21 +292,23 @@ namespace Nop.Plugin.Payments.VivaWallet
             _rc.Authenticator = new HttpBasicAuthenticator(md, pwd); //VivaWalletApi
 
             var response = _rc.Execute<RecurringOrderResult>(_rr);
-            if (response.Data == null)
+            // A missing body, a declined charge (StatusId "E") or a non-zero ErrorCode returns the
+            // errors, with the HTTP status description when there is no body.
+            if (response.Data == null || response.Data.StatusId == "E" || response.Data.ErrorCode != 0)
             {
-                if (response.Data.StatusId == "E")
+                if (response.Data?.StatusId == "E")
                 {
                     result.AddError("Invalid transaction does not allow recurring charge");
 
                 }
                 else
                 {
-                    result.AddError(response.Data.ErrorText);
+                    result.AddError(response.Data?.ErrorText ?? response.StatusDescription);
                 }
+                return result;
             }
 
-            // Only an ErrorCode of 0 marks the payment Paid. Any other code leaves the status
-            // unchanged.
+            // Only an ErrorCode of 0 marks the payment Paid.
             if (response.Data.ErrorCode == 0)
             {
                 result.NewPaymentStatus = PaymentStatus.Paid;
@@ -338,7 +340,7 @@ namespace Nop.Plugin.Payments.VivaWallet
 
         public decimal GetAdditionalHandlingFee(IList<ShoppingCartItem> cart)
         {
-            return decimal.Zero;
+            return _VivaWalletPaymentSettings.AdditionalFee;
         }
 
         public IList<string> ValidatePaymentForm(IFormCollection form)

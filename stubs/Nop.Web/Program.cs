@@ -49,7 +49,7 @@ builder.Services.AddSingleton<ILocalizationService>(localizationService);
 builder.Services.AddSingleton<ILogger, Logger>();
 builder.Services.AddSingleton(notificationService).AddSingleton<INotificationService>(notificationService);
 builder.Services.AddSingleton<ICustomerService>(customerService);
-builder.Services.AddSingleton<IProductService>(productService);
+builder.Services.AddSingleton(productService).AddSingleton<IProductService>(productService);
 builder.Services.AddSingleton(orderService).AddSingleton<IOrderService>(orderService);
 builder.Services.AddSingleton(shoppingCartService).AddSingleton<IShoppingCartService>(shoppingCartService);
 builder.Services.AddSingleton<IOrderProcessingService, OrderProcessingService>();
