@@ -71,7 +71,7 @@ using (var scope = app.Services.CreateScope())
     scope.ServiceProvider.GetRequiredService<IPaymentMethod>().Install();
     descriptor.Installed = true;
 }
-app.MapControllerRoute("CheckoutCompleted", "checkout/completed/{orderId}", new { controller = "Home", action = "Completed" });
+app.MapControllerRoute("CheckoutCompleted", "checkout/completed/{orderId?}", new { controller = "Home", action = "Completed" });
 app.MapControllerRoute("areaRoute", "{area:exists}/{controller}/{action}");
 app.MapControllerRoute("default", "{controller=Home}/{action=Index}");
 new RouteProvider().RegisterRoutes(app);

@@ -1,3 +1,4 @@
+// Part of the stand-in host (see Program.cs): the admin plugins page the platform would offer.
 using Microsoft.AspNetCore.Mvc;
 using Nop.Services.Payments;
 
