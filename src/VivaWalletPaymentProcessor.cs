@@ -124,7 +124,7 @@ namespace Nop.Plugin.Payments.VivaWallet
                 SourceCode = _VivaWalletPaymentSettings.ShopName,
                 MerchantTrns = postProcessPaymentRequest.Order.Id.ToString(),
                 email = customer.Email,
-                FullName = bilkingAdr.LastName,
+                FullName = $"{bilkingAdr.FirstName} {bilkingAdr.LastName}",
                 Phone = bilkingAdr.PhoneNumber,
                 requestLang = language
             };

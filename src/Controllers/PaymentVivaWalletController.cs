@@ -238,7 +238,8 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
                         new Models.ConfirmModel { ErrorMsg = ex.Message });
                 }
             }
-            return RedirectToRoute("CheckoutCompleted");
+            return View("~/Plugins/Payments.VivaWallet/Views/PaymentVivaWallet/NComplete.cshtml",
+                new Models.ConfirmModel { ErrorMsg = "Order not found" });
         }
 
         public IActionResult Error(Nop.Plugin.Payments.VivaWallet.VivaWalletModel c)
@@ -260,7 +261,7 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
                 }
                 if (response2.StatusCode == HttpStatusCode.OK)
                 {
-                    OrderId = int.Parse(response2.Data["MerchantTrns"]);
+                    int.TryParse(response2.Data.GetValueOrDefault("MerchantTrns"), out OrderId);
                 }
                 return View("~/Plugins/Payments.VivaWallet/Views/PaymentVivaWallet/NComplete.cshtml", new Models.ConfirmModel { OrderId = OrderId });
             }

@@ -32,7 +32,7 @@ var workContext = new WorkContext
 };
 var customerService = new CustomerService();
 customerService.Customers.Add(workContext.CurrentCustomer);
-customerService.BillingAddresses[1] = new Address { LastName = "Papadopoulos", PhoneNumber = "2100000000" };
+customerService.BillingAddresses[1] = new Address { FirstName = "Maria", LastName = "Papadopoulos", PhoneNumber = "2100000000" };
 var productService = new ProductService();
 productService.Products.Add(new Product { Id = 1, Name = "Book", Price = 20m });
 productService.Products.Add(new Product { Id = 2, Name = "Monthly subscription", Price = 10m, IsRecurring = true });
@@ -71,7 +71,7 @@ using (var scope = app.Services.CreateScope())
     scope.ServiceProvider.GetRequiredService<IPaymentMethod>().Install();
     descriptor.Installed = true;
 }
-app.MapControllerRoute("CheckoutCompleted", "checkout/completed/{orderId?}", new { controller = "Home", action = "Completed" });
+app.MapControllerRoute("CheckoutCompleted", "checkout/completed/{orderId}", new { controller = "Home", action = "Completed" });
 app.MapControllerRoute("areaRoute", "{area:exists}/{controller}/{action}");
 app.MapControllerRoute("default", "{controller=Home}/{action=Index}");
 new RouteProvider().RegisterRoutes(app);

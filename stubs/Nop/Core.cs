@@ -82,6 +82,8 @@ namespace Nop.Core.Domain.Customers
 
     public class Address
     {
+        public string FirstName { get; set; }
+
         public string LastName { get; set; }
 
         public string PhoneNumber { get; set; }
