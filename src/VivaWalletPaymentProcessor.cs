@@ -111,9 +111,9 @@ namespace Nop.Plugin.Payments.VivaWallet
         public void PostProcessPayment(PostProcessPaymentRequest postProcessPaymentRequest)
         {
             var customer = _customerService.GetCustomerById(postProcessPaymentRequest.Order.CustomerId);
-            var bilkingAdr = _customerService.GetCustomerBillingAddress(customer);
+            var billingAddress = _customerService.GetCustomerBillingAddress(customer);
             string amount = postProcessPaymentRequest.Order.OrderTotal.ToString();
-            var md = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
+            var merchantId = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
             string pwd = _VivaWalletPaymentSettings.ConfirmationPwd;
             var language = _workContext.WorkingLanguage.LanguageCulture;
             _rc = new RestClient(_VivaWalletPaymentSettings.BankURL);
@@ -124,8 +124,8 @@ namespace Nop.Plugin.Payments.VivaWallet
                 SourceCode = _VivaWalletPaymentSettings.ShopName,
                 MerchantTrns = postProcessPaymentRequest.Order.Id.ToString(),
                 email = customer.Email,
-                FullName = $"{bilkingAdr.FirstName} {bilkingAdr.LastName}",
-                Phone = bilkingAdr.PhoneNumber,
+                FullName = $"{billingAddress.FirstName} {billingAddress.LastName}",
+                Phone = billingAddress.PhoneNumber,
                 requestLang = language
             };
             oOptions.Tags.Add("This is test trans");
@@ -168,7 +168,7 @@ namespace Nop.Plugin.Payments.VivaWallet
             // Basic authentication uses the merchant id as the user and the API key as the
             // password. The merchant id is parsed as a Guid first, so a setting that is not a
             // valid Guid throws a FormatException before any request is sent.
-            _rc.Authenticator = new HttpBasicAuthenticator(md, pwd); //VivaWalletApi
+            _rc.Authenticator = new HttpBasicAuthenticator(merchantId, pwd); //VivaWalletApi
             var response = _rc.Execute<OrderResult>(_rr);
             // Data is null when the call fails or the body cannot be read as an OrderResult. In
             // that case the HTTP status description is raised as an exception instead of
@@ -211,7 +211,7 @@ namespace Nop.Plugin.Payments.VivaWallet
                 ? refundPaymentRequest.Order.OrderTotal
                 : refundPaymentRequest.AmountToRefund;
 
-            var md = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
+            var merchantId = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
             string pwd = _VivaWalletPaymentSettings.ConfirmationPwd;
 
             // If the order cannot be reloaded, an empty result with no errors is returned and no
@@ -227,13 +227,13 @@ namespace Nop.Plugin.Payments.VivaWallet
             // truncated in the same way as the payment amount.
             var recurlink = string.Format("api/transactions/{0}", refundPaymentRequest.Order.AuthorizationTransactionId);
             _rr = new RestRequest(recurlink, Method.DELETE);
-            var iOrder = new CancelTrans
+            var cancelTrans = new CancelTrans
             {
                 ActionUser = "ByShop",
                 Amount = (long)(amount * 100)
             };
-           _rr.AddObject(iOrder);
-            _rc.Authenticator = new HttpBasicAuthenticator(md, pwd); //VivaWalletApi
+           _rr.AddObject(cancelTrans);
+            _rc.Authenticator = new HttpBasicAuthenticator(merchantId, pwd); //VivaWalletApi
             var response = _rc.Execute<RecurringOrderResult>(_rr);
             // A null body and a non-zero ErrorCode are both reported as errors. The gateway's own
             // text is preferred, and the HTTP status description is used when there is no body.
@@ -265,7 +265,7 @@ namespace Nop.Plugin.Payments.VivaWallet
                 throw new Exception("Customer cannot be loaded");
             
             string amount = processPaymentRequest.OrderTotal.ToString();
-            var md = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
+            var merchantId = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
             string pwd = _VivaWalletPaymentSettings.ConfirmationPwd;
             var order = _orderService.GetOrderById(processPaymentRequest.InitialOrder.Id);
 
@@ -276,7 +276,7 @@ namespace Nop.Plugin.Payments.VivaWallet
             // The new charge is posted against the initial order's AuthorizationTransactionId, so
             // that id must be set on the initial order.
             _rr = new RestRequest($@"api/transactions/{order.AuthorizationTransactionId}", Method.POST);
-            var iOrder = new RecurringOrder
+            var recurringOrder = new RecurringOrder
             {
                 Amount = (long)(processPaymentRequest.OrderTotal * 100),
                 MerchantTrns = processPaymentRequest.InitialOrder.Id.ToString(),
@@ -287,9 +287,9 @@ namespace Nop.Plugin.Payments.VivaWallet
             // AuthorizationTransactionCode is read as the installment count. A non-null value that
             // is not an integer makes int.Parse throw, and a null value keeps Installments at 0.
             if (order.AuthorizationTransactionCode != null)
-                iOrder.Installments = int.Parse(order.AuthorizationTransactionCode);
-            _rr.AddObject(iOrder);
-            _rc.Authenticator = new HttpBasicAuthenticator(md, pwd); //VivaWalletApi
+                recurringOrder.Installments = int.Parse(order.AuthorizationTransactionCode);
+            _rr.AddObject(recurringOrder);
+            _rc.Authenticator = new HttpBasicAuthenticator(merchantId, pwd); //VivaWalletApi
 
             var response = _rc.Execute<RecurringOrderResult>(_rr);
             // A missing body, a declined charge (StatusId "E") or a non-zero ErrorCode returns the
