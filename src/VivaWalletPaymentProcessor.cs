@@ -112,13 +112,12 @@ namespace Nop.Plugin.Payments.VivaWallet
         {
             var customer = _customerService.GetCustomerById(postProcessPaymentRequest.Order.CustomerId);
             var billingAddress = _customerService.GetCustomerBillingAddress(customer);
-            string amount = postProcessPaymentRequest.Order.OrderTotal.ToString();
             var merchantId = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
             string pwd = _VivaWalletPaymentSettings.ConfirmationPwd;
             var language = _workContext.WorkingLanguage.LanguageCulture;
             _rc = new RestClient(_VivaWalletPaymentSettings.BankURL);
             _rr = new RestRequest("api/orders", Method.POST);
-            var oOptions = new Nop.Plugin.Payments.VivaWallet.OrderOptions
+            var oOptions = new OrderOptions
             {
                 Amount = (long)(postProcessPaymentRequest.Order.OrderTotal * 100),
                 SourceCode = _VivaWalletPaymentSettings.ShopName,
@@ -181,7 +180,7 @@ namespace Nop.Plugin.Payments.VivaWallet
             // payment page with the returned order code and the working language culture.
             if (response.Data.ErrorCode == 0)
             {
-                _httpContextAccessor.HttpContext.Response.Redirect($"{_VivaWalletPaymentSettings.BankURL}/web/newtransaction.aspx?ref={response.Data.OrderCode.ToString()}&lang={ language}");
+                _httpContextAccessor.HttpContext.Response.Redirect($"{_VivaWalletPaymentSettings.BankURL}/web/newtransaction.aspx?ref={response.Data.OrderCode}&lang={ language}");
             }
             else
             {
@@ -264,7 +263,6 @@ namespace Nop.Plugin.Payments.VivaWallet
             if (customer == null)
                 throw new Exception("Customer cannot be loaded");
             
-            string amount = processPaymentRequest.OrderTotal.ToString();
             var merchantId = Guid.Parse(_VivaWalletPaymentSettings.MerchantID).ToString();
             string pwd = _VivaWalletPaymentSettings.ConfirmationPwd;
             var order = _orderService.GetOrderById(processPaymentRequest.InitialOrder.Id);

@@ -205,7 +205,7 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
 
                     _logger.InsertLog(LogLevel.Information, "VivaWallet Response after success trans ", System.Text.Json.JsonSerializer.Serialize(trans));
 
-                    Nop.Core.Domain.Orders.Order order = _orderService.GetOrderById(OrderId);
+                    Order order = _orderService.GetOrderById(OrderId);
                     if (order != null)
                     {
                         _orderProcessingService.MarkOrderAsPaid(order);
@@ -214,7 +214,7 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
                         order.AuthorizationTransactionCode = trans.TotalInstallments.ToString();
                         if(trans.TotalInstallments > 0)
                         {
-                            Nop.Core.Domain.Orders.OrderNote n = new Nop.Core.Domain.Orders.OrderNote
+                            OrderNote n = new OrderNote
                             {
                                 DisplayToCustomer = true,
                                 Note = "Total Installments " + trans.TotalInstallments,
@@ -290,9 +290,8 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
                 hash_object.ComputeHash(msg_to_bytes);
                 hashed_msg_base64 = System.Convert.ToBase64String(hash_object.Hash);
             }
-            catch (Exception MyEx)
+            catch (Exception)
             {
-                string err = "Error in HashCode : " + MyEx.Message;
             }
             return hashed_msg_base64;
         }
