@@ -224,8 +224,8 @@ namespace Nop.Plugin.Payments.VivaWallet
             // The refund targets the gateway transaction stored in the order's
             // AuthorizationTransactionId. The DELETE request carries the amount in minor units,
             // truncated in the same way as the payment amount.
-            var recurlink = string.Format("api/transactions/{0}", refundPaymentRequest.Order.AuthorizationTransactionId);
-            _rr = new RestRequest(recurlink, Method.DELETE);
+            var refundLink = string.Format("api/transactions/{0}", refundPaymentRequest.Order.AuthorizationTransactionId);
+            _rr = new RestRequest(refundLink, Method.DELETE);
             var cancelTrans = new CancelTrans
             {
                 ActionUser = "ByShop",

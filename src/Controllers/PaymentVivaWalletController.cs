@@ -180,17 +180,17 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
            
 
             var request = new RestRequest("api/transactions/?ordercode=" + ordid, Method.GET);
-            IRestResponse<MyTrans> response2 = client.Execute<MyTrans>(request);
-            if (response2.StatusCode != HttpStatusCode.OK)
+            IRestResponse<MyTrans> response = client.Execute<MyTrans>(request);
+            if (response.StatusCode != HttpStatusCode.OK)
             {
                 return View("~/Plugins/Payments.VivaWallet/Views/PaymentVivaWallet/Result.cshtml");
             }
-            if (response2.StatusCode == HttpStatusCode.OK)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 int OrderId = 0;
                 try
                 {
-                    var trans = response2.Data.Transactions.FirstOrDefault(t => t != null && t.StatusId == "F");
+                    var trans = response.Data.Transactions.FirstOrDefault(t => t != null && t.StatusId == "F");
                     if (trans == null)
                     {
                         _logger.InsertLog(LogLevel.Error, "VivaWallet return without completed transaction for ordercode " + ordid);
@@ -254,14 +254,14 @@ namespace Nop.Plugin.Payments.VivaWallet.Controllers
                 client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator(username, Apikey);
 
                 var request = new RestRequest("api/orders/" + ordid, Method.GET);
-                IRestResponse<Dictionary<string, string>> response2 = client.Execute<Dictionary<string, string>>(request);
-                if (response2.StatusCode != HttpStatusCode.OK)
+                IRestResponse<Dictionary<string, string>> response = client.Execute<Dictionary<string, string>>(request);
+                if (response.StatusCode != HttpStatusCode.OK)
                 {
                     return View("~/Plugins/Payments.VivaWallet/Views/PaymentVivaWallet/Result.cshtml");
                 }
-                if (response2.StatusCode == HttpStatusCode.OK)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    int.TryParse(response2.Data.GetValueOrDefault("MerchantTrns"), out OrderId);
+                    int.TryParse(response.Data.GetValueOrDefault("MerchantTrns"), out OrderId);
                 }
                 return View("~/Plugins/Payments.VivaWallet/Views/PaymentVivaWallet/NComplete.cshtml", new Models.ConfirmModel { OrderId = OrderId });
             }
